@@ -1,0 +1,11 @@
+// Stand-in for Unity Standard Assets' CrossPlatformInputManager: keeps each named axis's value, 0 when
+// never set.
+using System.Collections.Generic;
+
+namespace UnityStandardAssets.CrossPlatformInput {
+	public static class CrossPlatformInputManager {
+		static readonly Dictionary<string, float> axes = new Dictionary<string, float> ();
+		public static void SetAxis (string name, float value) => axes [name] = value;
+		public static float GetAxis (string name) => axes.GetValueOrDefault (name);
+	}
+}
