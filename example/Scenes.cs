@@ -40,10 +40,7 @@ public static class Scenes {
 		return menu;
 	}
 
-	/// <summary>
-	/// The screens whose buttons only navigate: ColorSelection and BusSelection, each canvas with its
-	/// Animator.
-	/// </summary>
+	// The screens whose buttons only navigate: the colour and bus canvases, each with its Animator.
 	public static LevelSelectionScript Customization (string level) {
 		Load (level);
 		var screen = Make ("Screen").AddComponent<LevelSelectionScript> ();
@@ -54,9 +51,7 @@ public static class Scenes {
 		return screen;
 	}
 
-	/// <summary>
-	/// A "Panel" of level buttons, level i at x = 10 i, and beside it the lock image template.
-	/// </summary>
+	// A "Panel" of level buttons, level i at x = 10 i, and beside it the lock image template.
 	public static GameObject LevelSelection (int levels) {
 		Load ("LevelSelection");
 		var lockImage = Make ("Lock", x: 3);
@@ -112,9 +107,6 @@ public static class Scenes {
 		return bus.GetComponent<GamePlay> ();
 	}
 
-	/// <summary>
-	/// The physics when the bus touches a trigger or another collider.
-	/// </summary>
 	public static void Enter (GamePlay game, GameObject other) {
 		game.gameObject.SendMessage ("OnTriggerEnter", other.GetComponent<Collider> ());
 	}
@@ -130,9 +122,7 @@ public static class Scenes {
 		}
 	}
 
-	/// <summary>
-	/// The bus stops on a parking spot and stays there until the script takes the spot.
-	/// </summary>
+	// The bus stops on a parking spot and stays until the script takes the spot.
 	public static void Park (GamePlay game, GameObject spot) {
 		game.GetComponent<Rigidbody> ().velocity = Vector3.zero;
 		Enter (game, spot);
@@ -154,9 +144,7 @@ public static class Scenes {
 		}
 	}
 
-	/// <summary>
-	/// Drives the bus with the accelerator to a spot, 10 units a second, and releases it there.
-	/// </summary>
+	// Drives the bus with the accelerator to a spot, 10 units a second, and releases it there.
 	public static void Drive (GamePlay game, GameObject spot) {
 		var controls = Made ["Controls"].GetComponent<ButtonControlScript> ();
 		controls.AccelDown ();

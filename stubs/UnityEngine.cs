@@ -58,7 +58,6 @@ namespace UnityEngine {
 					b.Send ("OnEnable");
 		}
 
-		// Calls the method, private too, on each script of this object.
 		public void SendMessage (string methodName, object value) {
 			foreach (var b in components.OfType<MonoBehaviour> ().ToList ())
 				b.Send (methodName, value);
@@ -251,9 +250,7 @@ namespace UnityEngine {
 		public static void OpenURL (string url) => openedURL = url;
 	}
 
-	/// <summary>
-	/// The stand-in's own part: the scene it holds and Step, one frame of Unity's player loop.
-	/// </summary>
+	// The stand-in's own part: the scene it holds, and Step.
 	public static class Host {
 		internal sealed class Routine {
 			public IEnumerator body;
@@ -270,16 +267,12 @@ namespace UnityEngine {
 		internal static readonly List<Routine> routines = new List<Routine> ();
 		internal static readonly List<GameObject> destroyed = new List<GameObject> ();
 
-		// Every object of the scene, depth first in hierarchy order.
 		internal static IEnumerable<GameObject> Scene () => roots.ToList ().SelectMany (t => t.gameObject.Tree ());
 
 		static List<MonoBehaviour> Live () => Scene ().Where (g => g.activeInHierarchy)
 			.SelectMany (g => g.components.OfType<MonoBehaviour> ()).Where (b => b.enabled).ToList ();
 
-		/// <summary>
-		/// Start for scripts not yet started, FixedUpdate, Update, the coroutines that are due, then
-		/// the pending destroys.
-		/// </summary>
+		// One frame: Start for scripts not yet started, FixedUpdate, Update, due coroutines, destroys.
 		public static void Step (float deltaTime) {
 			Time.deltaTime = deltaTime;
 			List<Routine> due = routines.ToList ();
