@@ -27,7 +27,7 @@ namespace UnityEngine {
 		internal readonly List<Component> components = new List<Component> ();
 		public Transform transform { get; }
 		public GameObject gameObject => this;
-		public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public GameObject (string name) {
 			this.name = name;
