@@ -9,8 +9,8 @@ using UnityEngine.UI;
 /// destination, where they get off.
 /// </summary>
 public class GamePlay : MonoBehaviour {
-	bool parke;
-	float t;
+	bool passengersMoving;
+	float parkingTime;
 	int StopNum;
 	bool Parked;
 	Transform MoveTo;
@@ -97,7 +97,7 @@ public class GamePlay : MonoBehaviour {
 		}
 		// Passengers walk at 1 unit per second.
 		step=1f*Time.deltaTime;
-		if (parke) {
+		if (passengersMoving) {
 			// While parked, "Jump" is held at 1 and "Vertical" at 0. Keeping the bus pinned to the
 			// spot's X and Z also cancels any drift.
 			CrossPlatformInputManager.SetAxis ("Jump", 1f);
@@ -121,7 +121,7 @@ public class GamePlay : MonoBehaviour {
 	void OnTriggerEnter(Collider other) {	
 		Debug.Log(other.gameObject.name+ "    "+other.gameObject.tag);
 		// Any trigger entry resets the three-second parking timer.
-		t = 0;
+		parkingTime = 0;
 		ParkingImage.SetActive (false);
 		if (other.gameObject.tag == "DestinationParking") {
 			children=PassengerParent.transform.childCount;
@@ -173,7 +173,7 @@ public class GamePlay : MonoBehaviour {
 					Debug.Log ("DoneParking");
 					cont.enabled = true;
 					CrossPlatformInputManager.SetAxis ("Jump", 0f);
-					parke = false;
+					passengersMoving = false;
 					// Turning the door off and on again re-runs anything it starts when enabled.
 					BusDoor.SetActive (false);
 					BusDoor.SetActive (true);
@@ -218,12 +218,12 @@ public class GamePlay : MonoBehaviour {
 			if (GetComponent<Rigidbody> ().velocity.magnitude<=1f && !GetComponent<Rigidbody> ().isKinematic) {
 				ParkingImage.SetActive (true);
 
-				t+=Time.deltaTime;
+				parkingTime+=Time.deltaTime;
 				// The bus must stay still for more than 3 seconds to count as parked.
-				if (t > 3f) {
+				if (parkingTime > 3f) {
 					Parked = true;
 					currentParking = other.gameObject.transform;
-					parke = true;
+					passengersMoving = true;
 					BusDoor.SetActive(false);
 					BusDoor.SetActive (true);
 					AnimCam.SetActive (true);
@@ -232,7 +232,7 @@ public class GamePlay : MonoBehaviour {
 					// The spot is disabled, so it cannot trigger parking twice.
 					other.gameObject.SetActive (false);
 					ParkingImage.SetActive (false);
-					t = 0;
+					parkingTime = 0;
 
 					cont.enabled = false;
 					MoveTo=PassengerParent.gameObject.transform;
@@ -243,25 +243,25 @@ public class GamePlay : MonoBehaviour {
 			}
 			else {
 				ParkingImage.SetActive (false);
-				t = 0;
+				parkingTime = 0;
 			}
 		}
 		if (other.gameObject.tag == "DestinationParking") {
-			t += Time.deltaTime;
+			parkingTime += Time.deltaTime;
 			if (GetComponent<Rigidbody> ().velocity.magnitude <= 1f && !GetComponent<Rigidbody> ().isKinematic) {
 				ParkingImage.SetActive (true);
-				if (t > 3f) {
+				if (parkingTime > 3f) {
 					Parked = true;
 					currentParking = other.gameObject.transform;
 					BusDoor.SetActive (false);
 					BusDoor.SetActive (true);
-					parke = true;
+					passengersMoving = true;
 					AnimCam.SetActive (true);
 					MainCam.SetActive (false);
 					gameObject.transform.position = other.transform.position;
 					other.gameObject.SetActive (false);
 					ParkingImage.SetActive (false);
-					t = 0;
+					parkingTime = 0;
 
 
 					CrossPlatformInputManager.SetAxis ("Jump", 1f);
@@ -276,7 +276,7 @@ public class GamePlay : MonoBehaviour {
 			}
 			else {
 				ParkingImage.SetActive (false);
-				t = 0;
+				parkingTime = 0;
 			}
 		}
 	}
@@ -286,7 +286,7 @@ public class GamePlay : MonoBehaviour {
 		ParkingImage.SetActive(false);
 		// Leaving any trigger clears Parked and the timer.
 		Parked = false;
-		t=0;
+		parkingTime=0;
 	}
 	/// <summary>
 	/// Parked passengers reappear one every 1.5 s, last first. With 4 passengers the game ends 6 s
