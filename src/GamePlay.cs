@@ -26,7 +26,6 @@ public class GamePlay : MonoBehaviour {
 	public Transform PassengerParent;
 	Animation anim;
 	public Canvas cont;
-	int conchild;
 	float step;
 	Transform currentParking;
 	public GameObject white,Red;
@@ -298,10 +297,9 @@ public class GamePlay : MonoBehaviour {
 		for(int i =0;i<TotalPassengers;i++)
 		{
 			TotalPass[i]=PassengerParent.transform.GetChild(i).gameObject;
-			GameObject temp= PassengerParent.transform.GetChild(i).gameObject;
 
-			temp.transform.LookAt (MoveTo);
-			temp.GetComponent<Animation>().CrossFade("walk");
+			TotalPass[i].transform.LookAt (MoveTo);
+			TotalPass[i].GetComponent<Animation>().CrossFade("walk");
 		}
 		while(TotalPassengers>0)
 		{

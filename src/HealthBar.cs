@@ -21,7 +21,7 @@ public class HealthBar : MonoBehaviour {
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;	
   HBar = GameObject.Find("HBar");
 
-  GameObject.Find ("Reset").gameObject.SetActive(false);
+  GameObject.Find ("Reset").SetActive(false);
 	}
  void Update () {
         GL.Clear (true, true, Color.black);

@@ -7,7 +7,6 @@ public class LevelSelectionScript : MonoBehaviour
 {
 	public GameObject[] Levels;
 	private int levelNum;
-	private int Level;
 	private int Unlockedlevel;
 	public GameObject lockImage;
 	public GameObject ColorSelectionCanvas,BusSelectionCanvas;
@@ -75,7 +74,7 @@ public class LevelSelectionScript : MonoBehaviour
 	public void LevelSelect ()
 	{
 		// A button not named as a number makes int.Parse throw.
-		int tempSlotNum=int.Parse(gameObject.name.ToString ());
+		int tempSlotNum=int.Parse(gameObject.name);
 		Debug.Log (tempSlotNum);
 		LoadingScreen46.show();
 		PlayerPrefs.SetInt ("Selected_Level", tempSlotNum);
