@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of shared/JOBS.md, started as the game starts them, and the rules they rest on.
+/// Each thing the scripts do, started as the game starts it, and the rules it rests on.
 /// </summary>
 public class JobTests {
 	static GameObject Made (string name) => Scenes.Made [name];
