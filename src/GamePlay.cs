@@ -182,7 +182,7 @@ public class GamePlay : MonoBehaviour {
 
 				// Destroy takes effect only at the end of the frame, so childCount still counts
 				// this stop. With 3 stops it is still 3 here, and the next stop is child 1.
-				Destroy (BusStops [StopNum].gameObject);
+				Destroy (BusStops [StopNum]);
 				BusStopsNum=Stand.transform.childCount;
 				Debug.Log ("BusStopsNum "+BusStopsNum+"StopNum "+StopNum);
 				if (BusStopsNum > 1) {
